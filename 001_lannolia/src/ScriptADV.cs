@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using ANCHOR = ScriptHisyo.ANCHOR;
 
 namespace lannolia
 {
@@ -508,6 +509,11 @@ namespace lannolia
 		/// <param name="hiritu">表示割合</param>
 		public void showCGChara2(string filename, int baselayer,int layer, int x, int y,float hiritu)
 		{
+			scriptcglayer.showCGLayer(filename,layer, (float)(x + 640), (float)(720- y),
+			                          ANCHOR.LOWER_CENTER);
+			if(filename != string.Empty){
+				scriptcglayer.resizeCGLayer(layer,hiritu);
+			}
 		}
 
 		/// <summary>
@@ -521,6 +527,9 @@ namespace lannolia
 		/// <param name="hiritu">表示割合</param>
 		public void loadCGChara2(string filename, int baselayer,int layer, int x, int y,float hiritu)
 		{
+			// Loaded like showCGChara2 but left hidden, for the blink in Update to show.
+			showCGChara2(filename,baselayer,layer,x,y,hiritu);
+			scriptcglayer.hideLayer(layer);
 		}
 
 		/// <summary>

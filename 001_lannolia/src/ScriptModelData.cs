@@ -573,7 +573,7 @@ namespace lannolia
             {
                 if (gmodel[modelid].mode == MODELMODE.MODELDATA)
                 {
-                    getActive(gmodel[modelid].idx);
+                    act = getActive(gmodel[modelid].idx);
                 }
                 else if (gmodel[modelid].mode == MODELMODE.PLANE)
                 {

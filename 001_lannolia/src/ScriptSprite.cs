@@ -136,7 +136,7 @@ namespace lannolia
             setActive(gsprite[spriteid].idx, false);
             MeshFilter meshFilter = gsprite[spriteid].obj.AddComponent<MeshFilter>();
             meshFilter.sharedMesh = mesh;
-            MeshRenderer meshRenderer = gsprite[spriteid].obj.GetComponent<MeshRenderer>();
+            MeshRenderer meshRenderer = gsprite[spriteid].obj.AddComponent<MeshRenderer>();
             meshRenderer.GetComponent<Renderer>().material = Resources.Load<Material>(PLANEMAT);
             meshRenderer.material.mainTexture = null;   //テクスチャ消去
             setColor(spriteid, 1.0f, 1.0f, 1.0f, 1.0f);

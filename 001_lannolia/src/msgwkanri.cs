@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ixrivik;
 namespace lannolia
 {
     internal class msgwkanri

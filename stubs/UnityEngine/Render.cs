@@ -1,0 +1,162 @@
+// Stand-in for the Unity engine: assets, renderers, camera, light, audio, particles and text meshes.
+// Nothing is drawn or played: each component holds what the scripts set on it.
+using System;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public readonly string text;
+        public TextAsset(string text) { this.text = text; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Shader : Object { }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
+        public void SetColor(string propertyName, Color value) { if (propertyName == "_Color") color = value; }
+    }
+
+    public class Font : Object
+    {
+        public Material material;
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices;
+        public Vector2[] uv;
+        public int[] triangles;
+        public Vector3[] normals;
+        public void RecalculateNormals()
+        {
+            normals = new Vector3[vertices.Length];
+            for (int i = 0; i < normals.Length; i++) normals[i] = new Vector3(0, 0, -1);
+        }
+    }
+
+    public class AudioClip : Object { }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        Material own, shared;
+        // The renderer's own copy, made on first read, as in Unity.
+        public Material material
+        {
+            get { if (own == null && shared != null) own = new Material(shared); return own; }
+            set { own = value == null ? null : new Material(value); shared = value; }
+        }
+        public Material sharedMaterial { get { return own ?? shared; } set { shared = value; own = null; } }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+        public bool castShadows = true, receiveShadows = true;
+    }
+    public class SpriteRenderer : Renderer { }
+
+    public class TrailRenderer : Renderer
+    {
+        public bool autodestruct;
+        public float startWidth, endWidth, time;
+    }
+
+    public class LineRenderer : Renderer
+    {
+        public bool useWorldSpace = true;
+        public float startWidth, endWidth;
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+    }
+
+    public class MeshCollider : Collider
+    {
+        public Mesh sharedMesh;
+    }
+
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum RenderingPath { UsePlayerSettings = -1, VertexLit, Forward, DeferredLighting, DeferredShading }
+    public enum TransparencySortMode { Default, Perspective, Orthographic }
+    public enum LightType { Spot, Directional, Point, Area }
+
+    public class Camera : Behaviour
+    {
+        static Camera first;
+        public static Camera main { get { return first != null && first.gameObject != null ? first : null; } }
+        internal override void Attached() { if (main == null) first = this; }
+
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public bool orthographic, useOcclusionCulling = true, hdr;
+        public int cullingMask = -1;
+        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
+        public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
+        public TransparencySortMode transparencySortMode;
+        public Rect rect = new Rect(0, 0, 1, 1);
+
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.forward); }
+    }
+
+    public class Light : Behaviour
+    {
+        public LightType type = LightType.Point;
+        public float range = 10, intensity = 1, spotAngle = 30;
+    }
+
+    public class AudioListener : Behaviour { }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public class TextMesh : Component
+    {
+        public string text = "";
+        public Font font;
+        public int fontSize;
+        public float characterSize = 1, lineSpacing = 1;
+        public TextAnchor anchor;
+        public Color color = Color.white;
+    }
+}
