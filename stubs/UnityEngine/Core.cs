@@ -78,7 +78,7 @@ namespace UnityEngine
 
         internal void Call(string method)
         {
-            MethodInfo m = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            MethodInfo m = FindMethod(GetType(), method, 0);
             if (m != null) m.Invoke(this, null);
         }
         internal void Wake()
@@ -86,6 +86,14 @@ namespace UnityEngine
             if (awoken || destroyed) return;
             awoken = true;
             Call("Awake");
+        }
+        // The most derived method of that name and argument count, private ones in base classes included, as Unity finds them.
+        internal static MethodInfo FindMethod(Type type, string method, int args)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == method && m.GetParameters().Length == args) return m;
+            return null;
         }
         public static void print(object message) { Debug.Log(message); }
     }
@@ -174,16 +182,10 @@ namespace UnityEngine
                 foreach (Component c in components.ToArray())
                 {
                     if (!(c is MonoBehaviour) || c.destroyed) continue;
-                    foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    {
-                        if (m.Name != methodName) continue;
-                        ParameterInfo[] ps = m.GetParameters();
-                        if (ps.Length == 0) m.Invoke(c, null);
-                        else if (ps.Length == 1) m.Invoke(c, new object[] { value });
-                        else continue;
-                        received = true;
-                        break;
-                    }
+                    MethodInfo m = MonoBehaviour.FindMethod(c.GetType(), methodName, 1);
+                    if (m != null) m.Invoke(c, new object[] { value });
+                    else if ((m = MonoBehaviour.FindMethod(c.GetType(), methodName, 0)) != null) m.Invoke(c, null);
+                    received |= m != null;
                 }
             }
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");

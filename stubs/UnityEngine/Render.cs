@@ -152,6 +152,9 @@ namespace UnityEngine
 
     public class TextMesh : Component
     {
+        // A text mesh needs a MeshRenderer, which Unity adds with it.
+        internal override void Attached() { if (gameObject.GetComponent<MeshRenderer>() == null) gameObject.AddComponent<MeshRenderer>(); }
+
         public string text = "";
         public Font font;
         public int fontSize;
