@@ -846,8 +846,8 @@ namespace lannolia
                 }
                 else
                 {
-                    // "initdata" returns to play in the same way as "exitmenu".
-                    if (ret_sys == "initdata")
+                    // Any other result ("initdata", a button size) returns to play in the same way as "exitmenu".
+                    if (ret_sys != null)
                     {
                         gamemode = GAMEMODE.PLAY;
                     }

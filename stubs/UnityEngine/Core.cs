@@ -79,7 +79,9 @@ namespace UnityEngine
         internal void Call(string method)
         {
             MethodInfo m = FindMethod(GetType(), method, 0);
-            if (m != null) m.Invoke(this, null);
+            // As in Unity, an exception in a message is logged and the frame goes on.
+            try { if (m != null) m.Invoke(this, null); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
         }
         internal void Wake()
         {
