@@ -26,6 +26,8 @@ static class Program
             Step();
         }
         StandIn.Quit();
+        // A script's worker thread may still be running (ScriptAI cannot abort its thread on .NET): end the process as the player does.
+        Environment.Exit(0);
         return 0;
     }
 

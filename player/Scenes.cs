@@ -22,6 +22,7 @@ static class Scenes
         StandIn.AddScene("pzl_lyu1_1", Puzzle);
         StandIn.AddScene("adv", Adv);
         StandIn.AddScene("msgw", Msgw);
+        StandIn.AddScene("sample", () => { Controller(); Root("sample").AddComponent<ScriptSample>(); Icons(Ui(null, "interface")); });
     }
 
     static GameObject Root(string name) { return new GameObject(name); }
@@ -160,7 +161,11 @@ static class Scenes
     {
         Controller();
         Root("level").AddComponent<ScriptLevel3>();
-        GameObject ui = Ui(null, "interface");
+        Icons(Ui(null, "interface"));
+    }
+
+    static void Icons(GameObject ui)
+    {
         foreach (string name in new[] { "PanelIcon", "PanelIconM" })
         {
             GameObject panel = Ui(ui, name, false);
