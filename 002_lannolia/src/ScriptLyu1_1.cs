@@ -342,8 +342,7 @@ namespace lannolia
                         }
                         else
                         {
-                            // The move counter goes up only once a left-board turn has finished.
-                            // The right-board branches below do not increase now_tesuu.
+                            // The move counter goes up once a turn has finished.
                             now_tesuu++;
                             for (int a0 = 0; a0 < 25; a0++)
                             {
@@ -626,6 +625,7 @@ namespace lannolia
                             gui3.SetActive(false);
                             gui3RectTransform.localRotation = Quaternion.Euler(0, 0, 0);
                             mr2 = 0;
+                            now_tesuu++;
 
                             gui2 = gui.transform.Find("PanelLyuAns").gameObject;
                             GameObject gui2a = gui2.transform.Find("Text").gameObject;
@@ -750,6 +750,7 @@ namespace lannolia
                             gui3.SetActive(false);
                             gui3RectTransform.localRotation = Quaternion.Euler(0, 0, 0);
                             mr2 = 0;
+                            now_tesuu++;
 
                             gui2 = gui.transform.Find("PanelLyuAns").gameObject;
                             GameObject gui2a = gui2.transform.Find("Text").gameObject;
