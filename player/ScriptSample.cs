@@ -17,7 +17,6 @@ namespace lannolia
 		private ScriptCGLayer cglayer;
 		private ScriptRankIcon rankicon;
 		private ScriptParticle particle;
-		private GameObject lineobj;
 		private int walker, walkertran;
 		private int frame = 0;
 		private int selectcnt = 0;
@@ -52,13 +51,12 @@ namespace lannolia
 
 			//--- ScriptModelData
 			model.showMap(0, "map/", "map/sample", 0, 0, 0);
-			Debug.Log("map: cell(1,1)=" + model.getCellData(1, 1) + " cell(1,2)=" + model.getCellData(1, 2)
-				+ " cell(2,2)=" + model.getCellData(2, 2) + " cell(9,0)=[" + model.getCellData(9, 0) + "]");
+			Debug.Log("map: cell(1,1)=" + model.getCellData(1, 1) + " cell(1,2)=" + model.getCellData(1, 2) + " cell(2,2)=" + model.getCellData(2, 2));
 			Debug.Log("map: j1 (" + model.getX(6) + "," + model.getY(6) + "," + model.getZ(6) + ")"
 				+ " coords (" + model.getX(8) + "," + model.getY(8) + "," + model.getZ(8) + ")"
 				+ " rot (" + model.getRotX(9) + "," + model.getRotY(9) + "," + model.getRotZ(9) + ")");
 			walker = model.newModel(new GameObject("walker"));
-			Debug.Log("model: findName(walker)=" + model.findName("walker") + " (id " + walker + ") visible=" + model.isVisible(walker));
+			Debug.Log("model: findName(walker)=" + model.findName("walker") + " visible=" + model.isVisible(walker));
 			walkertran = model.newTransition(1.0f, walker, TRANSITION_MODE.LINEAR, INSPECTOR_MODE.TRANSFORM_POSITION_X, new float[] { 0, 3 });
 
 			//--- ScriptTransition マクロ
@@ -73,16 +71,15 @@ namespace lannolia
 			cglayer.addSelectBtn(1, 3, "Run", 100, 320, 200, 40);
 			cglayer.resetSelectBtn(1);	// カーソルを作る
 			cglayer.waitSelect(1);
-			Debug.Log("select: " + cglayer.countSelectBtn(1) + " buttons, waiting (getSelectBtn=" + cglayer.getSelectBtn(1) + ")");
+			Debug.Log("select: waiting on " + cglayer.countSelectBtn(1) + " buttons");
 
 			//--- ScriptSprite
 			ScriptSprite sprite = add<ScriptSprite>("sprite");
 			sprite.fillRect(0, 100, 50);
 			sprite.newSprite(1, "icon/icon_hero_10");
 			sprite.showSprite(1);
-			Debug.Log("sprite: fillRect name=" + sprite.getName(0) + " scale=" + sprite.getScaleX(0) + "," + sprite.getScaleY(0)
-				+ " a=" + sprite.getA(0) + " shown=" + sprite.getObj(0).activeSelf
-				+ "; texture sprite name=" + sprite.getName(1) + " shown=" + sprite.getObj(1).activeSelf);
+			Debug.Log("sprite: fillRect " + sprite.getName(0) + " scale " + sprite.getScaleX(0) + "," + sprite.getScaleY(0)
+				+ "; " + sprite.getName(1) + " shown=" + sprite.getObj(1).activeSelf);
 
 			//--- ScriptText
 			ScriptText text = add<ScriptText>("text");
@@ -96,23 +93,19 @@ namespace lannolia
 			ScriptAudioSource audio = add<ScriptAudioSource>("audio");
 			audio.setListener(camobj);
 			Debug.Log("camera: idx=" + camidx + " camera=" + (camobj.GetComponent<Camera>() != null) + " listener=" + audio.getListener().name);
-			audio.playSound(0, "sound/sample", false);
-			AudioSource src = audio.getObj(0).GetComponent<AudioSource>();
-			Debug.Log("audio: play " + audio.getName(0) + " loop=" + src.loop);
 			audio.playSound(0, "sound/sample", true);
 			audio.setVolume(0, 0.5f);
-			Debug.Log("audio: loop=" + src.loop + " volume=" + src.volume);
+			AudioSource src = audio.getObj(0).GetComponent<AudioSource>();
+			Debug.Log("audio: " + audio.getName(0) + " loop=" + src.loop + " volume=" + src.volume);
 			audio.stopSound(0);
 			Debug.Log("audio: stopped active=" + audio.getObj(0).activeSelf);
 
 			//--- ScriptParticle (各モード)
 			particle.newParticle(0, child("p0"), PARTICLE_MODE.PARTICLE);
 			particle.newParticle(1, child("p1"), PARTICLE_MODE.TRAIL);
-			lineobj = child("p2");
-			particle.newParticle(2, lineobj, PARTICLE_MODE.LINE);
+			particle.newParticle(2, child("p2"), PARTICLE_MODE.LINE);
 			Debug.Log("particle: system=" + (particle.gparticl[0].particle != null) + " trail width=" + particle.gparticl[1].trail.startWidth
 				+ " line worldspace=" + particle.gparticl[2].line.useWorldSpace);
-			particle.delParticle(2);
 		}
 
 		// ScriptStatusNormal: パーティ、戦闘、レベルアップ、フラグ、クエスト、セーブ
@@ -127,11 +120,11 @@ namespace lannolia
 			status.setPartyTarget(1, 2);
 			status.setPartyTarget(2, 1);
 			Debug.Log("party: 1 = " + status.getName(status.getPartyTairetu(1, 0)) + "," + status.getName(status.getPartyTairetu(1, 1))
-				+ " leader " + status.getPartyLeader(1) + "; 2 = " + status.getName(status.getPartyTairetu(2, 0)) + "," + status.getName(status.getPartyTairetu(2, 1)));
+				+ "; 2 = " + status.getName(status.getPartyTairetu(2, 0)) + "," + status.getName(status.getPartyTairetu(2, 1)) + "; Hero targets party " + status.getTarget(11));
 
-			Debug.Log("quest: calcActive=" + status.calcActive());
+			string active = status.calcActive();
 			status.calcFlagData(STA.FALGDATA_JOKEN.MOVE, STA.FALGDATA_SYURUI.ANCHOR, STA.DATABASYO.NONE, string.Empty, "town", string.Empty);
-			Debug.Log("quest: moved to town, calcActive=" + status.calcActive());
+			Debug.Log("quest: calcActive=" + active + ", after the move to town " + status.calcActive());
 
 			// 1ターン目だけ Slime が防御する
 			status.setBattleTurn(0);
@@ -148,8 +141,7 @@ namespace lannolia
 					}
 				}
 			}
-			Debug.Log("battle: heroes alive=" + status.isAliveParty(1) + " monsters alive=" + status.isAliveParty(2)
-				+ " Hero HP " + status.getNowSta(11, STA.STATUS.HP) + "/" + status.getMaxSta(11, STA.STATUS.HP));
+			Debug.Log("battle: monsters alive=" + status.isAliveParty(2) + " Hero HP " + status.getNowSta(11, STA.STATUS.HP) + "/" + status.getMaxSta(11, STA.STATUS.HP));
 
 			int exp = 0;
 			foreach (int id in new int[] { 21, 22 }) {
@@ -160,24 +152,19 @@ namespace lannolia
 			}
 			Debug.Log("quest: after the kills calcActive=" + status.calcActive());
 
-			status.addNowSta(12, STA.STATUS.EXP, exp - 1);
-			Debug.Log("levelup: Mage EXP " + (exp - 1) + " runLevelUp=" + status.runLevelUp(12));
 			status.addNowSta(11, STA.STATUS.EXP, exp);
 			Debug.Log("levelup: Hero EXP " + exp + " runLevelUp=" + status.runLevelUp(11) + " HP " + status.getNowSta(11, STA.STATUS.HP) + "/" + status.getMaxSta(11, STA.STATUS.HP));
 
 			Debug.Log("quest: calcClear=" + status.calcClear());
 			for (int q = status.calcReward(); q != 0; q = status.calcReward()) {
-				Debug.Log("quest: reward " + q + " " + status.getQuestData(q, STA.QUESTDATA.NAME) + ": "
-					+ status.getQuestData(q, STA.QUESTDATA.HOUSYU1_SYURUI) + " " + status.getQuestData(q, STA.QUESTDATA.HOUSYU1_ATAI1));
+				Debug.Log("quest: reward " + q + " " + status.getQuestData(q, STA.QUESTDATA.HOUSYU1_SYURUI) + " " + status.getQuestData(q, STA.QUESTDATA.HOUSYU1_ATAI1));
 				status.setQuestDataReward(q, true);
 			}
 
 			status.saveData(1);
 			status.initStart();
-			Debug.Log("save: saved slot 1, after initStart Hero HP=" + status.getNowSta(11, STA.STATUS.HP));
-			Debug.Log("load: loadData(1)=" + status.loadData(1) + " Hero HP " + status.getNowSta(11, STA.STATUS.HP) + "/" + status.getMaxSta(11, STA.STATUS.HP)
-				+ " level " + status.getNowSta(11, STA.STATUS.LEVEL) + " party 1 slot 0=" + status.getPartyTairetu(1, 0) + " target " + status.getTarget(11)
-				+ " quest 2 clear/reward " + status.getQuestDataClear(2) + "/" + status.getQuestDataReward(2));
+			Debug.Log("save: saveData(1), initStart, loadData(1)=" + status.loadData(1) + " Hero HP " + status.getNowSta(11, STA.STATUS.HP) + "/" + status.getMaxSta(11, STA.STATUS.HP)
+				+ " level " + status.getNowSta(11, STA.STATUS.LEVEL) + " quest 2 reward " + status.getQuestDataReward(2));
 
 			status.setSystemdata(STA.SYSTEM_DATA.LANGUAGE, 2);
 			status.setSystemdata(STA.SYSTEM_DATA.BOTTONSIZE, 1);
@@ -204,7 +191,6 @@ namespace lannolia
 
 			if (frame == 2) {
 				// ScriptRankIcon.Start (PanelIcon を表示) の後
-				rankicon.clsPlayer();
 				for (int i = 0; i < 2; i++) {
 					int id = status.getPartyTairetu(1, i);
 					rankicon.setPlayer(status.getIcon(id), i, status.getName(id), status.getNowSta(id, STA.STATUS.HP), status.getMaxSta(id, STA.STATUS.HP));
@@ -216,22 +202,18 @@ namespace lannolia
 					+ " [" + ui.Find("PanelIcon/s0/icon").GetComponent<RawImage>().texture.name + "], "
 					+ ui.Find("PanelIconM/s1/name").GetComponent<Text>().text + " " + ui.Find("PanelIconM/s1/hp").GetComponent<Text>().text);
 				rankicon.clsMonster();
-				Debug.Log("rankicon: clsMonster PanelIconM active=" + ui.Find("PanelIconM").gameObject.activeSelf + " s1 active=" + ui.Find("PanelIconM/s1").gameObject.activeSelf);
-				Debug.Log("particle: after delParticle line=" + (lineobj.GetComponent<LineRenderer>() != null));
+				Debug.Log("rankicon: clsMonster PanelIconM active=" + ui.Find("PanelIconM").gameObject.activeSelf);
 			} else if (frame == 9) {
-				Debug.Log("macro: " + macro.pos());
 				macro.stop();
 				Debug.Log("macro: stopped " + macro.pos() + " running=" + macro.running());
 			} else if (frame == 10) {
 				macro.restart();
 				Debug.Log("macro: restarted running=" + macro.running());
 			} else if (frame == 40) {
-				Debug.Log("macro: " + macro.pos() + " running=" + macro.running());
+				Debug.Log("macro: " + macro.pos());
 				macro.delete();
 				Debug.Log("macro: deleted running=" + macro.running());
 				Debug.Log("model: walker x=" + model.getX(walker) + " transition running=" + model.getTransitionExec(walker, walkertran));
-				model.hideModel(walker);
-				Debug.Log("model: hideModel visible=" + model.isVisible(walker));
 				Debug.Log("ai: " + frame + " frames in step with the worker");
 			}
 		}
