@@ -134,7 +134,9 @@ static class Scenes
         cg.AddComponent<ScriptPanelCG>();
         Ui(cg, "cg").AddComponent<RawImage>();
         Ui(cg, "front").AddComponent<RawImage>();
-        for (int i = 0; i < 100; i++) Ui(cg, "p" + i);
+        // the cover pieces are images (one tile of a 10x10 grid), so `show` lists the ones still covering the picture
+        Texture2D piece = new Texture2D(128, 72) { name = "piece" };
+        for (int i = 0; i < 100; i++) Ui(cg, "p" + i).AddComponent<RawImage>().texture = piece;
         GameObject get = Ui(sys, "PanelGPGet", false);
         get.AddComponent<ScriptPanelGPGet>();
         Label(get);
