@@ -48,7 +48,6 @@ namespace UnityEngine
             if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
             return o;
         }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         internal virtual void DestroyNow() { destroyed = true; }
     }
 
@@ -63,7 +62,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public void SendMessage(string methodName) { owner.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-        public Renderer renderer { get { return owner.GetComponent<Renderer>(); } }
         internal virtual void Attached() { }
     }
 
@@ -97,7 +95,6 @@ namespace UnityEngine
                     if (m.Name == method && m.GetParameters().Length == args) return m;
             return null;
         }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class GameObject : Object
@@ -108,7 +105,6 @@ namespace UnityEngine
         Transform trans;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
@@ -276,7 +272,6 @@ namespace UnityEngine
         }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Transform Find(string path)

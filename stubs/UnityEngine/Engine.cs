@@ -105,8 +105,6 @@ namespace UnityEngine
         public static Vector3 mousePosition = new Vector3(640, 360, 0);
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return held.Contains(KeyCode.Mouse0 + button); }
         public static float GetAxis(string axisName)
         {

@@ -63,7 +63,6 @@ namespace UnityEngine
             get { if (own == null && shared != null) own = new Material(shared); return own; }
             set { own = value == null ? null : new Material(value); shared = value; }
         }
-        public Material sharedMaterial { get { return own ?? shared; } set { shared = value; own = null; } }
     }
 
     public class MeshRenderer : Renderer
@@ -88,13 +87,9 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
-    public class Collider : Component
-    {
-        public bool enabled = true;
-    }
+    public class Collider : Component { }
 
     public class MeshCollider : Collider
     {
@@ -138,15 +133,9 @@ namespace UnityEngine
         public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
     }
 
-    public class ParticleSystem : Component
-    {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-    }
+    public class ParticleSystem : Component { }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
