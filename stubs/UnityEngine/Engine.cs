@@ -101,7 +101,6 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        internal static float scroll;
         public static Vector3 mousePosition = new Vector3(640, 360, 0);
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return held.Contains(key); }
@@ -112,7 +111,6 @@ namespace UnityEngine
             {
                 case "Horizontal": return (held.Contains(KeyCode.RightArrow) ? 1 : 0) - (held.Contains(KeyCode.LeftArrow) ? 1 : 0);
                 case "Vertical": return (held.Contains(KeyCode.UpArrow) ? 1 : 0) - (held.Contains(KeyCode.DownArrow) ? 1 : 0);
-                case "Mouse ScrollWheel": return scroll;
             }
             return 0;
         }

@@ -55,7 +55,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         Material own, shared;
         // The renderer's own copy, made on first read, as in Unity.
         public Material material

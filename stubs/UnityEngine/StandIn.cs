@@ -71,7 +71,6 @@ namespace UnityEngine
             }
             pendingDestroy.Clear();
             clickTarget = null;
-            Input.scroll = 0;
 
             if (pendingLevel != null)
             {
@@ -96,9 +95,6 @@ namespace UnityEngine
 
         /// <summary>The key is held (GetKey and GetKeyDown true) for the next frame.</summary>
         public static void PressKey(KeyCode key) { pressed.Add(key); }
-
-        /// <summary>Moves the scroll wheel for the next frame.</summary>
-        public static void Scroll(float amount) { Input.scroll = amount; }
 
         /// <summary>A UI Button invokes onClick; an object with a collider becomes what Physics.Raycast hits, with the left button down for the next frame.</summary>
         public static void Click(GameObject go)
