@@ -509,11 +509,7 @@ namespace lannolia
 		/// <param name="hiritu">表示割合</param>
 		public void showCGChara2(string filename, int baselayer,int layer, int x, int y,float hiritu)
 		{
-			scriptcglayer.showCGLayer(filename,layer, (float)(x + 640), (float)(720- y),
-			                          ANCHOR.LOWER_CENTER);
-			if(filename != string.Empty){
-				scriptcglayer.resizeCGLayer(layer,hiritu);
-			}
+			showCGChara(filename,layer,x,y,hiritu);
 		}
 
 		/// <summary>
