@@ -209,6 +209,9 @@ namespace lannolia
 			} else if (frame == 10) {
 				macro.restart();
 				Debug.Log("macro: restarted running=" + macro.running());
+			} else if (frame == 32) {
+				// LOOP の後: 先頭の X がもう一度動いている
+				Debug.Log("macro: looped " + macro.pos());
 			} else if (frame == 40) {
 				Debug.Log("macro: " + macro.pos());
 				macro.delete();

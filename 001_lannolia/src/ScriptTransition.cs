@@ -373,6 +373,7 @@ namespace lannolia
                     {
                         // A loop restarts from the first step after the head, so the head runs
                         // only when the macro is first started.
+                        macro_param[macroid].exec_on = false;
                         startMacro(macroid, false);
                     }
                     break;

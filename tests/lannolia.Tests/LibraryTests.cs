@@ -76,11 +76,12 @@ public class LibraryTests
     }
 
     [Fact]
-    public void SampleMacroIsStoppedRestartedRunToItsEndAndDeleted()
+    public void SampleMacroIsStoppedRestartedLoopedAndDeleted()
     {
         string log = Sample(1.5f);
         Transform obj = GameObject.Find("sample/macro/macroobj").transform;
         Assert.Contains("macro: stopped x=1 y=1 z=0", log);
+        Assert.Contains("macro: looped x=0.", log);
         Assert.Equal(new Vector3(1, 1, 1), obj.localPosition);
         Assert.Equal(2f, obj.localScale.x);
         Assert.False(Part<ScriptSampleMacro>("macro").running());
@@ -274,7 +275,7 @@ public class LibraryTests
     }
 
     [Fact]
-    public void MacroRunsTheHeadThenTheNextStepThenTheSamePairTogether_RestartBeginsAtTheHead()
+    public void MacroRunsTheHeadThenTheNextStepThenTheSamePairTogether_TheLoopStartsTheFirstStepAgain_RestartBeginsAtTheHead()
     {
         TestHost.Fresh();
         ScriptSampleMacro macro = new GameObject("m").AddComponent<ScriptSampleMacro>();
@@ -292,9 +293,10 @@ public class LibraryTests
         Assert.Equal(1f, t.localPosition.y);
         Assert.InRange(t.localPosition.z, 0.1f, 0.9f);
         Assert.InRange(t.localScale.x, 1.1f, 1.9f);
-        TestHost.Wait(0.3f);
-        Assert.Equal(new Vector3(1, 1, 1), t.localPosition);
+        TestHost.Wait(0.15f);
+        Assert.Equal(1f, t.localPosition.z);
         Assert.Equal(2f, t.localScale.x);
+        Assert.InRange(t.localPosition.x, 0.1f, 0.9f);
         macro.restart();
         TestHost.Wait(0.1f);
         Assert.InRange(t.localPosition.x, 0.1f, 0.9f);
