@@ -1255,9 +1255,8 @@ namespace lannolia
 
             string[] newcsv = ldData1.Split('\t');
 
-            // If the stored list is shorter than maxmondai, for example after stages were added,
-            // newcsv[rloop1] throws IndexOutOfRangeException.
-            for (int rloop1 = 0; rloop1 < maxmondai; rloop1++)
+            // A save shorter than maxmondai (made before stages were added) leaves the new stages uncleared.
+            for (int rloop1 = 0; rloop1 < maxmondai && rloop1 < newcsv.Length; rloop1++)
             {
                 int t1;
                 int.TryParse(newcsv[rloop1], out t1);

@@ -64,6 +64,17 @@ public class PuzzleTests
     }
 
     [Fact]
+    public void ASaveFromBeforeStagesWereAddedKeepsItsGradesAndLeavesTheNewStagesUncleared()
+    {
+        TestHost.Fresh();
+        PlayerPrefs.SetString("saveclear370", System.Convert.ToBase64String(System.Text.Encoding.Unicode.GetBytes("2\t1")));
+        Reload();
+        Assert.Equal("◎", TestHost.Text(UI + "PanelSelect/b1/clear"));
+        Assert.Equal("○", TestHost.Text(UI + "PanelSelect/b2/clear"));
+        Assert.Equal("", TestHost.Text(UI + "PanelSelect/b3/clear"));
+    }
+
+    [Fact]
     public void OverParGivesOneWithinParRaisesItToTwoAndTwoIsNeverLowered()
     {
         // Two extra left turns that undo each other: 4 moves, par 2.
