@@ -647,10 +647,8 @@ namespace lannolia {
 			// payload throws on data[1..3].
 			data = strText.Split(KUGIRI5[0]);
 			gstatus.Clear();
-			strList = data[0].Split(KUGIRI4[0]);
+			strList = data[0].Split(KUGIRI4.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 			foreach (string list in strList) {
-				// An empty section, as written for an empty table, yields one record with no
-				// KUGIRI3, so midasi[1] throws here.
 				string[] midasi = list.Split(KUGIRI3[0]);
 				int key;
 				int.TryParse(midasi[0], out key);
@@ -697,7 +695,7 @@ namespace lannolia {
 				gstatus.Add(key, tmp);
 			}
 			gparty.Clear();
-			strList = data[1].Split(KUGIRI4[0]);
+			strList = data[1].Split(KUGIRI4.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 			foreach (string list in strList) {
 				string[] midasi = list.Split(KUGIRI3[0]);
 				int key;
@@ -732,7 +730,7 @@ namespace lannolia {
 			// top of them; saved ids that no longer exist in the table are skipped without a
 			// message.
 			initFlagDataAll();
-			strList = data[2].Split(KUGIRI4[0]);
+			strList = data[2].Split(KUGIRI4.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 			foreach (string list in strList) {
 				string[] midasi = list.Split(KUGIRI3[0]);
 				int key;
@@ -756,7 +754,7 @@ namespace lannolia {
 			// Quests are rebuilt from the bundled table before the saved switches are applied, so
 			// new quests added to the table appear in their default state.
 			initQuestDataAll();
-			strList = data[3].Split(KUGIRI4[0]);
+			strList = data[3].Split(KUGIRI4.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 			foreach (string list in strList) {
 				string[] midasi = list.Split(KUGIRI3[0]);
 				int key;
@@ -1534,9 +1532,11 @@ namespace lannolia {
 						gparty[partyid].now[(int) PARTY.SYUTUGEN_RITU] = key;
 					}
 				} else if (head == "LV") {	// ランダム出現時のレベル
-					// Level range is written "min_max"; a single value without "_" throws on
-					// temp_array[1].
+					// Level range is written "min_max"; a single value is used as both, as for SU.
 					temp_array = cell.Split('_');
+					if (temp_array.Length == 1) {
+						temp_array = new string[] { temp_array[0], temp_array[0] };
+					}
 					if (int.TryParse(temp_array[0], out charaid)) {
 						gparty[partyid].now[(int) PARTY.SYUTUGEN_LV_MIN] = charaid;
 					}
@@ -1788,9 +1788,8 @@ namespace lannolia {
 				if (temp[0] != string.Empty) {
 					continue;
 				}
-				// Rows need at least 6 cells to pass, yet up to temp[10] is read below, so a row
-				// with 6..10 cells throws.
-				if (temp.Length < 6) {
+				// Rows need the 11 cells read below (up to temp[10]).
+				if (temp.Length < 11) {
 					continue;
 				}
 
@@ -1987,7 +1986,7 @@ namespace lannolia {
 								int.TryParse(tmp.atai2, out intTmp1);
 								// Compares the given level (atai2) with the row's threshold, e.g.
 								// threshold 10 is met once the party reports level 10 or more.
-								if (tmp.databasyoid == "party") {
+								if (tmp.databasyo == "party") {
 									if (tmp.enzan == "add" && intTmp1 <= intAtai2) {
 										tmp.flagclear = true;			// 達成
 										Debug.Log("達成！:" + id);
@@ -2023,9 +2022,8 @@ namespace lannolia {
 				if (temp[0] != string.Empty) {
 					continue;
 				}
-				// Rows need at least 6 cells, but up to temp[19] is read, so rows with fewer than
-				// 20 cells throw.
-				if (temp.Length < 6) {
+				// Rows need the 20 cells read below (up to temp[19]).
+				if (temp.Length < 20) {
 					continue;
 				}
 
