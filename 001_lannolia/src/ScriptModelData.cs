@@ -112,9 +112,9 @@ namespace lannolia
             }
             catch (Exception e)
             { }                    //テキスト読み込み
-            // Lines are split on '\n' only, so a file with CRLF endings leaves a trailing '\r' in
-            // the last cell of each row. That cell name then differs from the asset name.
-            txtdata = txt.text.Split('\n');
+            if (txt == null) return;
+            // CRLF endings are read as LF, so the last cell of each row keeps its asset name.
+            txtdata = txt.text.Replace("\r\n", "\n").Split('\n');
 
             // Only the most recently shown file is kept in txtdata, so getCellData always reads
             // the last map loaded, whatever mapid it was shown under.
@@ -281,7 +281,7 @@ namespace lannolia
         /// <returns>新表示用ID</returns>
         public int showModelData(int modelid,string filename, float pos_x, float pos_y, float pos_z, float rot_x, float rot_y, float rot_z,float scale_x,float scale_y,float scale_z)
         {
-            setModelData(modelid, filename, pos_x, pos_y, pos_z, rot_x, rot_y, rot_z);
+            if (setModelData(modelid, filename, pos_x, pos_y, pos_z, rot_x, rot_y, rot_z) < 0) return -1;
             setScale(modelid, scale_x, scale_y, scale_z);
             return modelid;
         }
@@ -303,8 +303,7 @@ namespace lannolia
         /// <returns>新表示用ID</returns>
         public int showModelData(int modelid, string filename, float pos_x, float pos_y, float pos_z, float rot_x, float rot_y, float rot_z)
         {
-            setModelData(modelid, filename, pos_x, pos_y, pos_z, rot_x, rot_y, rot_z);
-            return modelid;
+            return setModelData(modelid, filename, pos_x, pos_y, pos_z, rot_x, rot_y, rot_z);
         }
 
         public int showModelData(string filename, float pos_x, float pos_y, float pos_z, float rot_x, float rot_y, float rot_z)
@@ -322,8 +321,7 @@ namespace lannolia
         /// <returns>新表示用ID</returns>
         public int showModelData(int modelid, string filename, float pos_x, float pos_y, float pos_z)
         {
-            setModelData(modelid, filename, pos_x, pos_y, pos_z);
-            return modelid;
+            return setModelData(modelid, filename, pos_x, pos_y, pos_z);
         }
         public int showModelData(string filename, float pos_x, float pos_y, float pos_z)
         {
@@ -343,8 +341,9 @@ namespace lannolia
         /// <param name="rot_z">Z回転</param>
         /// <returns>ワーク管理ID</returns>
         public int setModelData(int modelid, string filename,float pos_x,float pos_y,float pos_z,float rot_x,float rot_y,float rot_z) {
-            // The entry is reserved before loading, so even when this returns -1 the id stays in
-            // gmodel with no object attached.
+            // A model already on this id is deleted first. The entry is reserved before loading, so
+            // even when this returns -1 the id stays in gmodel with no object attached.
+            delModel(modelid);
             newModel(modelid);
             try
             {
@@ -366,6 +365,7 @@ namespace lannolia
         }
         public int setModelData(int modelid, string filename, float pos_x, float pos_y, float pos_z)
         {
+            delModel(modelid);
             newModel(modelid);
             try
             {
@@ -388,6 +388,7 @@ namespace lannolia
         }
         public int setModelData(int modelid, string filename)
         {
+            delModel(modelid);
             newModel(modelid);
             try
             {
@@ -452,6 +453,7 @@ namespace lannolia
         {
             newModel(modelid);
             UnityEngine.Object o = Resources.Load(resourcefile);
+            if (o == null) return;
             // The loaded asset's type decides how the id is handled. A Texture2D becomes a plane
             // and a prefab is model data. A TextAsset whose name ends in ".moc" is marked LIVE2D,
             // and anything else only logs its type.
@@ -463,6 +465,7 @@ namespace lannolia
             else if (o.GetType() == typeof(GameObject))
             {
                 gmodel[modelid].mode = MODELMODE.MODELDATA;
+                newModel(modelid, (GameObject)GameObject.Instantiate(o));
             }
             else if (o.GetType() == typeof(TextAsset))
             {

@@ -258,7 +258,7 @@ namespace lannolia {
 
       obj = GameObject.Find(name);
       foreach(var item in allobj.Keys) {
-        if(obj == allobj[item]) {
+        if(obj != null && obj == allobj[item]) {
           ret = item;
           break;
         }

@@ -82,6 +82,7 @@ namespace lannolia
             int planeid = getNewPlaneID();
             if (!newPlane(planeid,filename))
             {
+                delPlane(planeid);
                 return -1;
             }
             return planeid;

@@ -48,8 +48,9 @@ namespace lannolia
             gsprite[spriteid].obj.transform.parent = this.gameObject.transform;
             setName(gsprite[spriteid].idx, obj.name);
             setActive(gsprite[spriteid].idx, false);
-            // Starts hidden, with a SpriteRenderer attached.
-            gsprite[spriteid].obj.AddComponent<SpriteRenderer>();
+            // Starts hidden, with a SpriteRenderer that shows the texture.
+            Texture2D tex = (Texture2D)obj;
+            gsprite[spriteid].obj.AddComponent<SpriteRenderer>().sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.0f, 0.0f));
         }
         public void newSprite(int spriteid, string filename)
         {

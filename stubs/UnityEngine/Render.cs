@@ -68,7 +68,16 @@ namespace UnityEngine
     {
         public bool castShadows = true, receiveShadows = true;
     }
-    public class SpriteRenderer : Renderer { }
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+    }
 
     public class TrailRenderer : Renderer
     {
