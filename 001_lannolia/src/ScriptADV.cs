@@ -214,7 +214,7 @@ namespace lannolia
 				}else if( transMode[ii] == (int)TRANSMODE.SOUND_FADE_OUT ){
 					// 音フェードアウト
 					if(0 < gTransTimer[ii]){
-						scriptaudiosource.setVolume(transCGLayer[ii],1.0f - gTransTimer[ii]/transTime[ii]);
+						scriptaudiosource.setVolume(transCGLayer[ii],gTransTimer[ii]/transTime[ii]);
 					}else{
 						transMode[ii] = (int)TRANSMODE.NONE;
 						// When the timer runs out the sound is stopped outright, not just left
@@ -400,8 +400,9 @@ namespace lannolia
 				}else{
 					// Crossfade. The old image is copied to layer+1 and faded out while the new
 					// one is drawn at layer. This relies on each layer ID owning LAYERHOSEI (6)
-					// consecutive layer numbers.
-					string namae = scriptcglayer.getCGLayerFilename(layer);
+					// consecutive layer numbers. The layer keeps only the picture's own name, so the
+					// old one is loaded from the new one's folder.
+					string namae = filename.Substring(0, filename.LastIndexOf('/') + 1) + scriptcglayer.getCGLayerFilename(layer);
 					scriptcglayer.hideLayer(layer);
 						
 					scriptcglayer.showCGLayer(namae, layer + 1, (float)(x + 640), (float)(720 - y),
@@ -653,8 +654,11 @@ namespace lannolia
 		/// </summary>
 		public void hideIndicator()
 		{
-			// An empty filename is the way a layer is cleared here.
-			scriptcglayer.showCGLayer(string.Empty, indicatorlayer,0,0,ANCHOR.LOWER_CENTER);
+			// An empty filename is the way a layer is cleared here. Before a message-window row has
+			// set the indicator layer there is none to clear.
+			if(0 < indicatorlayer){
+				scriptcglayer.showCGLayer(string.Empty, indicatorlayer,0,0,ANCHOR.LOWER_CENTER);
+			}
 		}
 		
 		/// <summary>
@@ -1008,6 +1012,7 @@ namespace lannolia
 				// marker.
 				if(scenacnt == 0){
 					readScenario(sinafile);
+					grunScenario = false;
 					return;
 				}
 			}
@@ -1182,7 +1187,6 @@ namespace lannolia
 				showCG(filename,layerid * LAYERHOSEI, x,y,txtcolumn[4]);
 			}else if(movename == "cgchara"){
 				int charaid = 0;
-				savedata["layer"+layerid] = movename+KUGIRI+txtcolumn[1]+KUGIRI+txtcolumn[2];
 	
 				// キャラ画像
 				if(tmpstrs[3] == string.Empty){
@@ -1192,6 +1196,7 @@ namespace lannolia
 				}
 				items = (string)sinalayer[txtcolumn[1]];
 				layerid = int.Parse(items);
+				savedata["layer"+layerid] = movename+KUGIRI+txtcolumn[1]+KUGIRI+txtcolumn[2];
 				items = tmpstrs[13];
 				hiritu = float.Parse(items);
 				items = tmpstrs[14];

@@ -420,8 +420,8 @@ namespace lannolia
         /// </summary>
         public string getCGLayerFilename(int layer)
         {
-            // Throws if the layer does not exist.
-            return getName(glayer[layer].idx);
+            // The picture's own name, without its folder. A missing layer gives an empty string.
+            return getName(layer);
         }
 
         /// <summary>

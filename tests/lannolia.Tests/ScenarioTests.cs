@@ -79,13 +79,43 @@ public class ScenarioTests
         TestHost.Do("click interface/PanelAdv/btn_adv_0");
         Assert.True(GameObject.Find(CG + "garden").activeSelf);
         Assert.Equal("庭に出た。", TestHost.Text(MSG + "Text0"));
+        ScriptCGLayer cg = GameObject.Find("level/ScriptLevel1/ScriptADV").GetComponent<ScriptCGLayer>();
+        Assert.Equal("garden", cg.getCGLayerFilename(6));
+        Assert.Equal("room", cg.getCGLayerFilename(7));     // the old picture fades out above the new one
+        Assert.True(cg.isVisible(7) && cg.getA(7) > 0.9f);
 
         TestHost.Wait(0.3f);
         TestHost.Do("key Return");
         Assert.Equal("庭に出た。", TestHost.Text(MSG + "Text0"));
+        Frames(1);
+        Assert.False(cg.isVisible(7));
         TestHost.Wait(0.3f);
         TestHost.Do("key Return");
         Assert.Equal("そろそろ町へ行こう。", TestHost.Text(MSG + "Text0"));
+    }
+
+    [Fact]
+    public void AnUnknownAnchorLeavesTheScenarioFreeToRun()
+    {
+        TestHost.Fresh("adv");
+        ScriptADV adv = GameObject.Find("level/ScriptLevel1").GetComponent<ScriptADV>();
+        adv.runAdv("nowhere");
+        adv.runAdv("library");
+        Assert.Equal("図書室は静かだ。", TestHost.Text(MSG + "Text0"));
+    }
+
+    [Fact]
+    public void ASoundFadeOutLowersTheVolumeThenStops()
+    {
+        PastFirstMessage();
+        TestHost.Wait(1.3f);                // at the choice: the music plays on channel 3 (bgm)
+        ScriptADV adv = GameObject.Find("level/ScriptLevel1").GetComponent<ScriptADV>();
+        GameObject bgm = GameObject.Find("level/ScriptLevel1/ScriptADV").GetComponent<ScriptAudioSource>().getObj(3);
+        adv.showSound(3, string.Empty, 1, "フェードアウト１");
+        Frames(6);                          // 0.2 s of 1 s
+        Assert.Equal(0.8f, bgm.GetComponent<AudioSource>().volume, 1);
+        TestHost.Wait(1);
+        Assert.False(bgm.activeSelf);
     }
 
     [Fact]
