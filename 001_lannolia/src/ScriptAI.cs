@@ -12,7 +12,7 @@ namespace lannolia
 	/// <summary>
 	/// Runs a worker thread in step with the frame loop. Awake creates the mutex already owned by
 	/// the main thread, and ReleaseMutex only works on the owning thread, so Update can hand it
-	/// over once per frame.
+	/// over once per frame. OnDestroy ends the worker and releases the mutex.
 	/// </summary>
 	public class ScriptAI : MonoBehaviour {
 		
@@ -21,6 +21,10 @@ namespace lannolia
 		
 		// メインループとの同期用
 		private Mutex mainLoop;
+		// 思考スレッドが Mutex を取ったことをメインループへ知らせる
+		private AutoResetEvent workerTook = new AutoResetEvent(false);
+		// 破棄されたら思考スレッドを終了する
+		private volatile bool threadEnd;
 		
 		
 		// 初期化
@@ -53,6 +57,13 @@ namespace lannolia
 			thread.Abort();
 		}
 		
+		// 破棄されたので思考スレッドを終了させ、Mutex を解放
+		void OnDestroy()
+		{
+			threadEnd = true;
+			mainLoop.ReleaseMutex();
+		}
+		
 		/// <summary>
 		/// 思考スレッド（ここで思考ルーチンを作成してください）
 		/// </summary>
@@ -82,8 +93,9 @@ namespace lannolia
 			{
 				// 少しの処理を実行して思考スレッドの処理時間と合わせ
 				mainLoop.ReleaseMutex();
-				// Releasing and then taking the mutex again in the same frame lets the worker take
-				// one pass in between. This wait can hold the frame until the worker releases it.
+				// The mutex is taken again only after the worker has taken it, so the worker takes
+				// one pass in between. This wait holds the frame until the worker releases it.
+				workerTook.WaitOne();
 				mainLoop.WaitOne ();
 			}
 			catch(Exception e)
@@ -97,11 +109,12 @@ namespace lannolia
 		/// </summary>
 		void _ThreadWorker()
 		{
-			while(true)
+			while(!threadEnd)
 			{
 				// CPUに余った分の処理を任せて思考スレットを低速にしているのでこちらも少々遅延
 				Thread.Sleep(0);
 				mainLoop.WaitOne();
+				workerTook.Set();
 				mainLoop.ReleaseMutex();
 			}
 		}

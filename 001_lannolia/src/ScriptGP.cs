@@ -138,8 +138,10 @@ namespace lannolia
 		// G.P　メニュウ画面を FPS 15で開く
 		public void showMenu()
 		{
-			// Kept so hideMenu can restore it.
-			saveframerate = Application.targetFrameRate;
+			// Kept so hideMenu can restore it; a call while the menu is open keeps the rate saved
+			// when it opened.
+			if(gpmode == GPMODE.NONE)
+				saveframerate = Application.targetFrameRate;
 			Application.targetFrameRate = 15;
 			
 			GameObject canvas = GameObject.Find(UICANVAS);
@@ -539,8 +541,8 @@ namespace lannolia
 			}
 			nowPanelIdx = (int)idx;
 			
-			// Lines are tab separated. Lines starting with "//" are skipped. "marker<TAB>name"
-			// switches the section to cg, panelid, score or ads.
+			// Lines are tab separated. Empty lines and lines starting with "//" are skipped.
+			// "marker<TAB>name" switches the section to cg, panelid, score or ads.
 			kArray = txt.text.Split(new char[] { '\n' });
 				
 			// カットインデータを作成する
@@ -548,7 +550,7 @@ namespace lannolia
 			{
 				tex = k;
 				
-				if(tex.IndexOf("//")==0)continue;
+				if(tex.IndexOf("//")==0 || tex.Length == 0)continue;
 				
 				sp = tex.Split(KUGIRI1.ToCharArray());
 				

@@ -173,6 +173,9 @@ namespace lannolia
         public void setScale(float size) {
             RectTransform rt = GetComponent<RectTransform>();
             rt.localScale = new Vector3(size/100f, size/100f, 1f);
+            // Update の画面比率とボタンサイズはこのスケールに掛ける
+            save_sca_x = size/100f;
+            save_sca_y = size/100f;
 
             //画面サイズを保存しておきます
             save_width = 0;

@@ -127,17 +127,18 @@ namespace lannolia
             int i;
             if (footCnt != -1)
             {
-                // Items from the footer to the end are shifted one slot toward the front. Each
-                // slot i is copied into slot i-1, and the last slot keeps its old value.
+                // Items from the footer to the end are shifted one slot toward the back. Each
+                // slot i-1 is copied into slot i, and the new step goes into the footer's old slot.
                 for (i = (MACRO_LINE_MAX - 1); footCnt <  i;i--)
                 {
-                    macro_param[macroid].tranId[(i - 1)] = macro_param[macroid].tranId[i];
-
+                    macro_param[macroid].tranId[i] = macro_param[macroid].tranId[(i - 1)];
+                    macro_param[macroid].nextmode[i] = macro_param[macroid].nextmode[(i - 1)];
                 }
 
+                end = footCnt;
                 // 2重実行を防止するため +1 足してずらしておく
                 footCnt++;
-                end = footCnt;
+                macro_param[macroid].footCnt = footCnt;
             }
             else
             {
@@ -320,11 +321,21 @@ namespace lannolia
 
         protected void runMacro(int macroid)
         {
+            // Steps started together with SAME advance the macro once, when the last of them
+            // finishes: while any step is still running, nothing happens.
+            for (int i = 0; i < macro_param[macroid].tranId.Length; i++)
+            {
+                if (getTransitionExec(macro_param[macroid].tranId[i]))
+                {
+                    return;
+                }
+            }
+
             int cnt = macro_param[macroid].execCnt;
-            // execCnt holds the step that has just finished, and its nextmode decides what happens
-            // next. For NEXT and SAME, the steps that follow are started for as long as their
-            // nextmode is SAME, so they run together. execCnt is then left on the last step that
-            // was started.
+            // execCnt holds the last step of the group that has just finished, and its nextmode
+            // decides what happens next. For NEXT and SAME, the steps that follow are started for
+            // as long as their nextmode is SAME, so they run together. execCnt is then left on the
+            // last step that was started.
             switch (macro_param[macroid].nextmode[cnt])
             {
                 case MACRO_NEXTMODE.NONE:

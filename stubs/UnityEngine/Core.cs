@@ -234,7 +234,7 @@ namespace UnityEngine
         internal override void DestroyNow()
         {
             foreach (Transform child in trans.children.ToArray()) child.gameObject.DestroyNow();
-            foreach (Component c in components) c.destroyed = true;
+            foreach (Component c in components) { c.destroyed = true; if (c is MonoBehaviour mb && mb.awoken) mb.Call("OnDestroy"); }
             if (trans.parent != null) trans.parent.children.Remove(trans);
             StandIn.roots.Remove(this);
             destroyed = true;

@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using lannolia;
@@ -50,5 +52,45 @@ public class FrameworkTests
         string jp = ScriptLocalize.getWord("New Game", "JAPANESE");
         Assert.NotEqual("New Game", jp);
         Assert.Equal("< " + jp + " >", ScriptLocalize.getWord("< `New Game` >"));
+    }
+
+    [Fact]
+    public void AMacroGoesOnOnceWhenTheLastOfItsSamePairEnds()
+    {
+        TestHost.Fresh();
+        ScriptSampleMacro macro = new GameObject("m").AddComponent<ScriptSampleMacro>();
+        macro.build();      // X, NEXT Y, then the pair Z + scale, then LOOP
+        macro.start();
+        Transform t = GameObject.Find("m/macroobj").transform;
+        TestHost.Wait(0.65f);
+        Assert.InRange(t.localPosition.x, 0.1f, 0.9f);     // the loop runs X again, alone
+        Assert.Equal(1f, t.localPosition.y);
+        TestHost.Wait(0.2f);
+        Assert.Equal(1f, t.localPosition.x);
+        Assert.InRange(t.localPosition.y, 0.1f, 0.9f);
+    }
+
+    [Fact]
+    public void PanelTitleSetScaleOutlastsTheNextFrame()
+    {
+        TestHost.Fresh();
+        GameObject go = new GameObject("panel");
+        RectTransform rt = go.AddComponent<RectTransform>();
+        ScriptPanelTitle panel = go.AddComponent<ScriptPanelTitle>();
+        Program.Step();
+        panel.setScale(150);
+        Program.Step();
+        Assert.Equal(1.5f, rt.localScale.x, 3);
+    }
+
+    [Fact]
+    public void AIWorkerEndsWhenItsObjectIsDestroyed()
+    {
+        TestHost.Fresh();
+        ScriptAI ai = new GameObject("ai").AddComponent<ScriptAI>();
+        TestHost.Wait(0.2f);
+        Thread worker = (Thread)typeof(ScriptAI).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ai);
+        TestHost.Load("msgw");      // a scene change destroys it
+        Assert.True(worker.Join(2000));
     }
 }

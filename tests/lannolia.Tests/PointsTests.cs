@@ -95,10 +95,26 @@ public class PointsTests
             // the 18 pieces already unlocked are gone at once; then 190, 200, 220, and the step to 235 takes none
             Assert.Equal(new[] { "0 3 11 19 22 30 38 41 46 49 57 65 68 73 76 84 92 95", "14", "87", "60" }, CutIn());
             Assert.Equal("235", TestHost.Text(MENU + "point_cg_1/Text"));
+
+            // the menu had been opened at the game's 30 fps: leaving it restores 30, not the menu's 15
+            TestHost.Wait(1);
+            TestHost.Do("click " + MENU + "btn_exit");
+            Assert.Equal(30, Application.targetFrameRate);
         }
         finally
         {
             Advertisement.ready = false;
         }
+    }
+
+    [Fact]
+    public void APanelFileWithBlankLinesAndAFinalNewlineLoads()
+    {
+        TestHost.Fresh("pzl_lyu1_1");
+        StandIn.ResourceRoots.Add(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources"));
+        ScriptGP gp = GameObject.Find("level").GetComponent<ScriptGP>();
+        gp.init(2, 9);      // panel9.txt
+        gp.loadPanelData(2);
+        Assert.Equal("front370", Sys("PanelCG/front").GetComponent<UnityEngine.UI.RawImage>().texture.name);
     }
 }
