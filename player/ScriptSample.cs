@@ -64,12 +64,12 @@ namespace lannolia
 			macro.start();
 			Debug.Log("macro: started running=" + macro.running());
 
-			//--- 3D セレクトボード (layer 1: layer 0 は Update が待たない)
+			//--- 3D セレクトボード
 			cglayer.newSelect(1);
 			cglayer.addSelectBtn(1, 1, "Attack", 100, 200, 200, 40);
 			cglayer.addSelectBtn(1, 2, "Guard", 100, 260, 200, 40);
 			cglayer.addSelectBtn(1, 3, "Run", 100, 320, 200, 40);
-			cglayer.resetSelectBtn(1);	// カーソルを作る
+			cglayer.resetSelectBtn(1);
 			cglayer.waitSelect(1);
 			Debug.Log("select: waiting on " + cglayer.countSelectBtn(1) + " buttons");
 

@@ -14,7 +14,7 @@ namespace lannolia {
     private const int MAXBOTTON = 100;
     private const string CURSOR_PREFAB = "system/cursor";
 
-    private int saveactiveid;
+    private int saveactiveid = -1;
     private Dictionary<int, msgwkanri> gmsgw = new Dictionary<int, msgwkanri>();
     private float gTimerBot = 0.33f;
 
@@ -162,7 +162,7 @@ namespace lannolia {
 
     /// <summary>
     /// Every 0.038 s nextMesW runs for every window. Input handling below only runs once a select
-    /// has set saveactiveid. Id 0 counts as having no active select.
+    /// has set saveactiveid. Id -1 counts as having no active select.
     /// </summary>
     void Update() {
       gTimer -= Time.deltaTime;
@@ -173,7 +173,7 @@ namespace lannolia {
         gTimer = 0.038f;
       }
 
-      if(saveactiveid == 0) {
+      if(saveactiveid == -1) {
         return;
       }
 
@@ -182,16 +182,17 @@ namespace lannolia {
       gTimerBot -= Time.deltaTime;
       if(gTimerBot < 0.0f) {
         // A clicked object named "buttonN" is turned back into a button id using the number after
-        // the prefix. Every window still waiting takes the same number.
+        // the prefix. Only the waiting window that holds the clicked button takes it.
         if(ScriptController.click_obj != null && ScriptController.click_obj.name.IndexOf("button") == 0) {
           foreach(var item in gmsgw) {
-            if(gmsgw[item.Key].selectwait == true) {
+            if(gmsgw[item.Key].selectwait == true && ScriptController.click_obj.transform.parent == gmsgw[item.Key].obj.transform) {
               string no = ScriptController.click_obj.name.Replace("button", string.Empty);
               int nono;
               int.TryParse(no, out nono);
               gmsgw[item.Key].selectbot = getSelectIdToBtn(item.Key, nono);
               gmsgw[item.Key].selectwait = false;
               ScriptController.resetSelect();
+              break;
             }
           }
         }
@@ -258,8 +259,8 @@ namespace lannolia {
     }
 
     /// <summary>
-    /// Reusing an existing id clears its buttons and sets up a fresh wait and cursor. A new id only
-    /// creates the window.
+    /// Reusing an existing id clears its buttons and sets up a fresh wait and cursor. A new id
+    /// creates the window and its cursor.
     /// </summary>
     public void newSelect(int msgwid) {
       if(gmsgw.ContainsKey(msgwid)) {
@@ -269,6 +270,7 @@ namespace lannolia {
       }
 
       newMesW(msgwid);
+      newCursor(msgwid);
     }
 
     public int newSelect() {
@@ -285,7 +287,7 @@ namespace lannolia {
 
       // Clears the active id so Update stops reading a window that is being removed.
       if (msgwid == saveactiveid) {
-        saveactiveid = 0;
+        saveactiveid = -1;
       }
 
       if(gmsgw[msgwid].selectwait == true) {
@@ -365,6 +367,13 @@ namespace lannolia {
       }
       int btn = getSelectIdBtn(msgwid, buttonid);
 
+      if(gmsgw[msgwid].btnlayers == null) {
+        gmsgw[msgwid].btnlayers = btn.ToString();
+      } else {
+        gmsgw[msgwid].btnlayers += "_" + btn.ToString();
+      }
+
+      gmsgw[msgwid].btnlayercnt++;
       gmsgw[msgwid].scriptplane.fillRect(btn, w, h, null);
       gmsgw[msgwid].scriptplane.newCollider(btn);
       gmsgw[msgwid].scriptplane.setXYZ(btn, x, -0.54f - (y) * 1.2f, 0f);
@@ -410,8 +419,10 @@ namespace lannolia {
     public void delAllSelectBtn(int msgwid) {
       gmsgw[msgwid].scripttext.delAllText();
       gmsgw[msgwid].scriptplane.delAllPlane();
-      // Setting cursor_idx to -1 lets newCursor create a new cursor object.
+      // The old cursor object is deleted and cursor_idx set to -1, so newCursor creates a new one.
+      delObj(gmsgw[msgwid].cursor_idx);
       gmsgw[msgwid].cursor_idx = -1;
+      gmsgw[msgwid].cursor = 0;
       gmsgw[msgwid].btnlayers = null;
       gmsgw[msgwid].btnlayercnt = 0;
     }
