@@ -1963,18 +1963,18 @@ namespace lannolia {
 						if (tmp.syurui == shuruistr) {
 							// 種類：討伐
 							if (shuruistr == "kill") {
-								int	monsterid;
+								int	flagid;
 								// 設定：値１＝モンスターID指定、データ場所＝アクセスするデータベース名、データ場所ID＝データベースのアクセスID
 								if (tmp.atai1 == atai1
-										&& tmp.databasyo == "flagdata" && int.TryParse(tmp.databasyoid, out monsterid) && gflagdata[monsterid].enzan == "add") {
+										&& tmp.databasyo == "flagdata" && int.TryParse(tmp.databasyoid, out flagid) && gflagdata[flagid].enzan == "add") {
 										// アクセス先のフラグデータの演算が｢add｣ならカウントする
-									gflagdata[monsterid].data1++;
+									gflagdata[flagid].data1++;
 									int requiredKills;
-									int.TryParse(gflagdata[monsterid].atai2, out requiredKills);
+									int.TryParse(gflagdata[flagid].atai2, out requiredKills);
 									// A required count that fails to parse is 0, which clears the
 									// counter on the first kill.
-									if(requiredKills <= gflagdata[monsterid].data1) {
-										gflagdata[monsterid].flagclear = true;	// 達成
+									if(requiredKills <= gflagdata[flagid].data1) {
+										gflagdata[flagid].flagclear = true;	// 達成
 										tmp.flagclear = true;			// 達成
 									}
 								}
