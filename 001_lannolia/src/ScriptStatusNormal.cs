@@ -1479,7 +1479,7 @@ namespace lannolia {
 		public	void loadParty(int partyid) {
 			initParty(partyid);
 
-			int				charaid, partypos;
+			int				charaid, leaderid;
 			string[]		temp_array;
 			int				key, i;
 
@@ -1557,8 +1557,8 @@ namespace lannolia {
 						gparty[partyid].now[(int) PARTY.SYUTUGEN_SU_MAX] = charaid;
 					}
 				} else if (head == "LEADER") {	// リーダーの指定
-					if (int.TryParse(cell, out partypos)) {
-						gparty[partyid].now[(int) PARTY.LEADER] = partypos;
+					if (int.TryParse(cell, out leaderid)) {
+						gparty[partyid].now[(int) PARTY.LEADER] = leaderid;
 					}
 				} else if (head == "CID") {
 					temp_array = cell.Split('_');
