@@ -1143,18 +1143,18 @@ namespace lannolia {
 
 			//-----------------------------------------------------------
 			// 攻撃値
-			int koyoku	= calcKougeki(attacktype, charaid_A);
+			int kougeki	= calcKougeki(attacktype, charaid_A);
 
 			//-----------------------------------------------------------
 			// 防御値
-			int kofun	= calcBougyo(attacktype, charaid_B);
+			int bougyo	= calcBougyo(attacktype, charaid_B);
 			//-----------------------------------------------------------
 			// 防御上下
-			kofun		-= battle_turn;
+			bougyo		-= battle_turn;
 
 			//-----------------------------------------------------------
 			// ダメージ
-			int dameeji = koyoku - kofun;
+			int dameeji = kougeki - bougyo;
 			// Damage is never negative. E.g. ATK roll 70 against DEF roll 60 on turn 3 gives 70 -
 			// (60 - 3) = 13.
 			if (dameeji < 1) {
