@@ -1684,7 +1684,7 @@ namespace lannolia {
 			// Formation slots live in party.now starting at index 10 (PARTY.ZENEI1), so tairetu
 			// 0..23 maps to PARTY.ZENEI1..SIEN8; e.g. tairetu 8 (KOUEI1) writes now[18]. Values
 			// outside 0..23 overwrite other party fields or, past 89, throw.
-			gparty[partyid].now[10 + tairetu] = charaid;
+			gparty[partyid].now[(int) PARTY.ZENEI1 + tairetu] = charaid;
 			gstatus[charaid].partyid = partyid;
 		}
 		public	void setPartyTairetu(int partyid, int charaid, PARTY_TAIRETU tairetu) {
@@ -1700,7 +1700,7 @@ namespace lannolia {
 
 			// Same offset as setPartyTairetu: slot 0 reads now[10]. A return of 0 means an empty
 			// slot or an unknown party.
-			return gparty[partyid].now[10 + tairetu];
+			return gparty[partyid].now[(int) PARTY.ZENEI1 + tairetu];
 		}
 
 		//======================================================================
