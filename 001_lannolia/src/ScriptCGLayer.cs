@@ -257,10 +257,10 @@ namespace lannolia
             return ret;
         }
 
-        public void setCameraLayer(float kankaku, int bairiru)
+        public void setCameraLayer(float kankaku, int bairitu)
         {
             layer_kankaku = kankaku;
-            layer_bairitu = bairiru;
+            layer_bairitu = bairitu;
         }
 
         public float getCameraKankaku()
