@@ -355,7 +355,7 @@ namespace lannolia
 			// Format is nowscore as text, UTF-16 bytes, then base64. For example, 50 gives bytes
 			// 35 00 30 00 and "NQAwAA==".
 			SaveText = string.Join(KUGIRI, new string[] {
-				((int)ggp[idx].nowscore).ToString()
+				ggp[idx].nowscore.ToString()
 			});
 					
 			PlayerPrefs.SetString(SAVEFILE + ggp[idx].panelnumber, System.Convert.ToBase64String(Encoding.Unicode.GetBytes(SaveText)));
@@ -539,7 +539,7 @@ namespace lannolia
 			{
 				;
 			}
-			nowPanelIdx = (int)idx;
+			nowPanelIdx = idx;
 			
 			// Lines are tab separated. Empty lines and lines starting with "//" are skipped.
 			// "marker<TAB>name" switches the section to cg, panelid, score or ads.
