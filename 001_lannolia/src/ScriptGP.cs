@@ -436,9 +436,9 @@ namespace lannolia
 					int gp = 0;
 					// Result codes are ShowResult values: Failed 0, Skipped 1, Finished 2. Any
 					// other value leaves gp at 0.
-					if(res == 0) gp = unityads_failed_gp;
-					else if(res == 1) gp = unityads_skipped_gp;
-					else if(res == 2) gp = unityads_finished_gp;
+					if(res == (int)ShowResult.Failed) gp = unityads_failed_gp;
+					else if(res == (int)ShowResult.Skipped) gp = unityads_skipped_gp;
+					else if(res == (int)ShowResult.Finished) gp = unityads_finished_gp;
 					// Even 0 points goes through the overlay and then the cut-in.
 					addScore(nowPanelIdx, gp, true, true);
 				}
