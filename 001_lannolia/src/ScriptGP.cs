@@ -519,7 +519,7 @@ namespace lannolia
 			string cmd = string.Empty;
 			
 			int num, val;
-			int panelscorecount = 0;
+			int panelidcount = 0;
 			
 			paneloldscore = 0;
 			panelcg = null;
@@ -580,7 +580,7 @@ namespace lannolia
 					for(int i=0; i<10; i++)
 					{
 						int.TryParse(sp[i+1], out num);
-						panelid[panelscorecount++] = num;
+						panelid[panelidcount++] = num;
 					}
 				}
 				else if(cmd == "score")
@@ -672,7 +672,7 @@ namespace lannolia
 					if(paneloldscore < panelnowscore)
 					{
 						// 現在のスコアで未解除のパネル数
-						int olb = countPanelData(paneloldscore);
+						int oldlocked = countPanelData(paneloldscore);
 						
 						// 次のパネル候補を探す
 						int p = paneloldscore + 1;
@@ -681,7 +681,7 @@ namespace lannolia
 						// are 10, 20, 25.
 						for(; p < panelnowscore; p++)
 						{
-							if(countPanelData(p) < olb)break;
+							if(countPanelData(p) < oldlocked)break;
 						}
 						
 						viewPanelData(p);
