@@ -187,9 +187,9 @@ namespace lannolia {
           foreach(var item in gmsgw) {
             if(gmsgw[item.Key].selectwait == true && ScriptController.click_obj.transform.parent == gmsgw[item.Key].obj.transform) {
               string no = ScriptController.click_obj.name.Replace("button", string.Empty);
-              int nono;
-              int.TryParse(no, out nono);
-              gmsgw[item.Key].selectbot = getSelectIdToBtn(item.Key, nono);
+              int btn;
+              int.TryParse(no, out btn);
+              gmsgw[item.Key].selectbot = getSelectIdToBtn(item.Key, btn);
               gmsgw[item.Key].selectwait = false;
               ScriptController.resetSelect();
               break;
@@ -221,9 +221,9 @@ namespace lannolia {
           // cursor index picks one of them.
           string[] spstr = gmsgw[saveactiveid].btnlayers.Split('_');
           string no = spstr[gmsgw[saveactiveid].cursor];
-          int nono;
-          int.TryParse(no, out nono);
-          gmsgw[saveactiveid].selectbot = getSelectIdToBtn(saveactiveid, nono);
+          int btn;
+          int.TryParse(no, out btn);
+          gmsgw[saveactiveid].selectbot = getSelectIdToBtn(saveactiveid, btn);
           gmsgw[saveactiveid].selectwait = false;
           ScriptController.resetSelect();
           gTimerBot = 0.33f;
