@@ -522,17 +522,17 @@ namespace lannolia {
     /* ここから基底クラスの関数 */
     public int findName(string name) {
       // Turns a scene object name into the window id that owns it, or -1 if none does.
-      int pid;
-      int matchbox = -1;
+      int idx;
+      int msgwid = -1;
 
-      pid = base.findName(name);
+      idx = base.findName(name);
       foreach(var item in gmsgw) {
-        if(pid == gmsgw[item.Key].idx) {
-          matchbox = item.Key;
+        if(idx == gmsgw[item.Key].idx) {
+          msgwid = item.Key;
           break;
         }
       }
-      return matchbox;
+      return msgwid;
     }
 
     /// <summary>
