@@ -306,7 +306,7 @@ namespace lannolia
 
         public void setVolume(int sndid, float volume)
         {
-            AudioSource audio = (AudioSource)gaudio[sndid].obj.GetComponent<AudioSource>();
+            AudioSource audio = gaudio[sndid].obj.GetComponent<AudioSource>();
             audio.volume = volume;
         }
 
@@ -327,7 +327,7 @@ namespace lannolia
 
         private void setClip(int sndid, string clipname)
         {
-            AudioSource audio = (AudioSource)gaudio[sndid].obj.GetComponent<AudioSource>();
+            AudioSource audio = gaudio[sndid].obj.GetComponent<AudioSource>();
             // An empty clip name or a missing resource leaves clip null through the as cast.
             audio.clip = Resources.Load(clipname) as AudioClip;
             audio.Play();
@@ -340,7 +340,7 @@ namespace lannolia
 
         private void setLoop(int sndid, bool flag)
         {
-            AudioSource audio = (AudioSource)gaudio[sndid].obj.GetComponent<AudioSource>();
+            AudioSource audio = gaudio[sndid].obj.GetComponent<AudioSource>();
             audio.loop = flag;
         }
 
