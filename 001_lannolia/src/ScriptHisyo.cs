@@ -359,7 +359,7 @@ namespace lannolia
         public int findName(string name)
         {
             int origin = -1;
-            int idx = -1;
+            int ret = -1;
 
             // Looks up the base object index by name, then maps it back to a sound id. Returns -1
             // when no sound owns that object.
@@ -369,12 +369,12 @@ namespace lannolia
             {
                 if (origin == gaudio[sndid].idx)
                 {
-                    idx = sndid;
+                    ret = sndid;
                     break;
                 }
             }
 
-            return idx;
+            return ret;
         }
 
         public void setXYZ(int myidx, float pos_x, float pos_y, float pos_z)
