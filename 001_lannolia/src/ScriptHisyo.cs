@@ -57,7 +57,7 @@ class ScriptHisyo : MonoBehaviour
     /// <summary>
     /// Holds one of the GAMEMODE_ constants; it starts at 0, the same value as GAMEMODE_NONE.
     /// </summary>
-    private int gGamemode = 0;
+    private int gGamemode = GAMEMODE_NONE;
     private string gHikisu = null;
 
     private int gobj = 0;
