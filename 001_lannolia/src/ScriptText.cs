@@ -107,7 +107,7 @@ namespace lannolia
             // The renderer must use the font's own material, or the glyphs render with the wrong
             // texture.
             rend.material = font.material;
-            tm.font = font as Font;
+            tm.font = font;
             // fontSize sets the glyph resolution, and characterSize scales the result in world
             // units.
             tm.characterSize = 0.1f;
