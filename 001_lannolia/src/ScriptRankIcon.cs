@@ -145,7 +145,7 @@ namespace lannolia
         {
             int j;
             int i;
-            int iFiles;
+            int iconid;
             float x;
             float y;
             
@@ -157,8 +157,8 @@ namespace lannolia
             {
                 for (i = 0; i < 8; i++)
                 {
-                    iFiles = monster_iconid[j * 8 + i];
-                    if (-1 < iFiles)
+                    iconid = monster_iconid[j * 8 + i];
+                    if (-1 < iconid)
                     {
                     }
                     x += 72f;
@@ -173,8 +173,8 @@ namespace lannolia
             {
                 for (i = 0; i < 8; i++)
                 {
-                    iFiles = player_iconid[j * 8 + i];
-                    if (-1 < iFiles)
+                    iconid = player_iconid[j * 8 + i];
+                    if (-1 < iconid)
                     {
                     }
                     x += 72f;
