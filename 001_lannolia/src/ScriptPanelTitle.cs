@@ -139,8 +139,8 @@ namespace lannolia
                 else{
                     //座標
                     rt.anchoredPosition = new Vector2(
-                        (float)(Screen.width - rt.sizeDelta.x * per) / 100 * perX,
-                        -(float)(Screen.height - rt.sizeDelta.y * per) / 100 * perY);
+                        (Screen.width - rt.sizeDelta.x * per) / 100 * perX,
+                        -(Screen.height - rt.sizeDelta.y * per) / 100 * perY);
                 }
 
                 //画面サイズを保存しておきます
