@@ -106,7 +106,7 @@ namespace lannolia
                     RectTransform gui3RectTransform = gui3.GetComponent<RectTransform>();
 
                     // Cursor glides at 300 units per second toward column mx1's target x (mx1*68 -
-                    // 180 + 8, for example mx1 = 2 gives 44) and snaps to it once within the
+                    // 180 + 8, for example mx1 = 2 gives -36) and snaps to it once within the
                     // 8-unit band, which keeps it from overshooting back and forth.
                     if (gui3RectTransform.localPosition.x + 8 < (mx1 * 68 - 180 + 8))
                     {
@@ -253,7 +253,7 @@ namespace lannolia
                             {
                                 // For block origin (0,0), a1 lists the nine cells row by row
                                 // (index = row*5 + col) and a2 gives where each lands; cell 0 goes
-                                // to 10 and cell 10 goes to 0 after one step, which is the mapping
+                                // to 10 and cell 2 goes to 0 after one step, which is the mapping
                                 // for this turn direction.
                                 a1 = new int[9] { 0, 1, 2, 5, 6, 7, 10, 11, 12 };
                                 a2 = new int[9] { 10, 5, 0, 11, 6, 1, 12, 7, 2 };
