@@ -268,7 +268,7 @@ namespace lannolia
             return layer_kankaku;
         }
 
-        public float getCameraBaititu()
+        public float getCameraBairitu()
         {
             return layer_bairitu;
         }

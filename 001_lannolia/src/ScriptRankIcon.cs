@@ -42,8 +42,7 @@ namespace lannolia
         {
             me = new GameObject();
             me.name = "ScriptRankIcon";
-            // Child object created under this one for main processing; it is not otherwise used in
-            // the shown code.
+            // Child object created under this one for main processing.
             me.transform.parent = gameObject.transform;
 
             player_iconid = new int[24];
