@@ -8,14 +8,13 @@ using lannolia;
 
 static class Scenes
 {
-    /// <summary>Registers both Resources folders (found above the running program) and every scene.</summary>
+    /// <summary>Registers the Resources folder (found above the running program) and every scene.</summary>
     public static void Register()
     {
         string dir = AppContext.BaseDirectory;
-        while (dir != null && !Directory.Exists(Path.Combine(dir, "001_lannolia"))) dir = Path.GetDirectoryName(dir);
+        while (dir != null && !Directory.Exists(Path.Combine(dir, "lannolia", "Resources"))) dir = Path.GetDirectoryName(dir);
         StandIn.ResourceRoots.Clear();
-        StandIn.ResourceRoots.Add(Path.Combine(dir, "001_lannolia", "Resources"));
-        StandIn.ResourceRoots.Add(Path.Combine(dir, "002_lannolia", "Resources"));
+        StandIn.ResourceRoots.Add(Path.Combine(dir, "lannolia", "Resources"));
 
         StandIn.AddScene("boot", () => { Root("controller").AddComponent<ScriptController>(); Root("Hisyo").AddComponent<ScriptHisyo>(); });
         StandIn.AddScene("title", Title);
